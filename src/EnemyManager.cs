@@ -101,7 +101,9 @@ public class EnemyManager : MonoBehaviour
     }
     void AuthenticateUser()
     {
-    
+        if (!Social.localUser.authenticated) {
+            Social.localUser.Authenticate(result => Debug.Log("Login Response: " + result));
+        }
     }
 
     void CreateCache ()
