@@ -728,6 +728,7 @@ public class GUIManager : MonoBehaviour
 			}
 		}
 		CheckSound();
+		CheckEffect();
 	}
 
 	/// <summary>
@@ -1100,6 +1101,14 @@ public class GUIManager : MonoBehaviour
 				Social.ShowLeaderboardUI();
 				managerAudio.PlayEffect(SoundEffect.Button);
 			}
+			else if(removeAdsMainMenu.HitTest(clickPos))
+			{
+				isOverMenu = 3;
+				prevUI = MainGUI.MainMenu;
+				chosenjet = JetFighter.noads;
+				currentUI = MainGUI.PurchaseMenu;
+				managerAudio.PlayEffect(SoundEffect.Button);
+			}
 			break;
 		case MainGUI.SelectPlane:
 			Debug.Log("Drones: " + hasDrone);
@@ -1223,6 +1232,14 @@ public class GUIManager : MonoBehaviour
 				currentUI = MainGUI.SelectPlane;
 					managerAudio.PlayEffect(SoundEffect.Button);
 			}
+			else if(removeAdsPause.HitTest(clickPos))
+			{
+				isOverMenu = 2;
+				prevUI = MainGUI.Pause;
+				chosenjet = JetFighter.noads;
+				currentUI = MainGUI.PurchaseMenu;
+				managerAudio.PlayEffect(SoundEffect.Button);
+			}
 			break;
 		case MainGUI.GameOver:
 			if(main_menu.HitTest(clickPos))
@@ -1246,6 +1263,14 @@ public class GUIManager : MonoBehaviour
 			{
 				chosenjet = JetFighter.MoreLives;
 				isOverMenu = 1;
+				currentUI = MainGUI.PurchaseMenu;
+				managerAudio.PlayEffect(SoundEffect.Button);
+			}
+			else if(removeAdsGameOver.HitTest(clickPos))
+			{
+				isOverMenu = 1;
+				prevUI = MainGUI.GameOver;
+				chosenjet = JetFighter.noads;
 				currentUI = MainGUI.PurchaseMenu;
 				managerAudio.PlayEffect(SoundEffect.Button);
 			}
@@ -1371,6 +1396,14 @@ public class GUIManager : MonoBehaviour
 				Social.ShowLeaderboardUI();
 				managerAudio.PlayEffect(SoundEffect.Button);
 			}
+			else if(removeAdsMainMenu.HitTest(clickPos))
+			{
+				isOverMenu = 3;
+				prevUI = MainGUI.MainMenu;
+				chosenjet = JetFighter.noads;
+				currentUI = MainGUI.PurchaseMenu;
+				managerAudio.PlayEffect(SoundEffect.Button);
+			}
 			break;
 		case MainGUI.SelectPlane:
 			if(SPlay.HitTest(clickPos))
@@ -1490,6 +1523,14 @@ public class GUIManager : MonoBehaviour
 				currentUI = MainGUI.SelectPlane;
 					managerAudio.PlayEffect(SoundEffect.Button);
 			}
+			else if(removeAdsPause.HitTest(clickPos))
+			{
+				isOverMenu = 2;
+				prevUI = MainGUI.Pause;
+				chosenjet = JetFighter.noads;
+				currentUI = MainGUI.PurchaseMenu;
+				managerAudio.PlayEffect(SoundEffect.Button);
+			}
 			break;
 		case MainGUI.GameOver:
 			if(main_menu.HitTest(clickPos))
@@ -1511,6 +1552,14 @@ public class GUIManager : MonoBehaviour
 			{
 				chosenjet = JetFighter.MoreLives;
 				isOverMenu = 1;
+				currentUI = MainGUI.PurchaseMenu;
+				managerAudio.PlayEffect(SoundEffect.Button);
+			}
+			else if(removeAdsGameOver.HitTest(clickPos))
+			{
+				isOverMenu = 1;
+				prevUI = MainGUI.GameOver;
+				chosenjet = JetFighter.noads;
 				currentUI = MainGUI.PurchaseMenu;
 				managerAudio.PlayEffect(SoundEffect.Button);
 			}

@@ -162,6 +162,11 @@ public class SmartIAPListener : MonoBehaviour
             GameManager.instance.GotMoreLives ();
             GUIManager.instance.currentUI = GUIManager.MainGUI.RestoreMenu;
             break;
+        case "com.warriors.jetfighter.noads":
+            PlayerPrefs.SetInt("ads", 1);
+            GUIManager.instance.cancelledPurchase = true;
+            GUIManager.instance.LoadPrevUI();
+            break;
         }
     }
     void UpdateCancellation ( string sku )
