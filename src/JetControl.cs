@@ -105,7 +105,7 @@ public class JetControl : MonoBehaviour {
 			StartCoroutine(reCollide());
 		}
 
-		if (!pause && !crashed) {
+		else if (!pause && !crashed) {
 			candetectCollision = true;
 		}
 
