@@ -68,18 +68,18 @@ namespace UnityEngine {
         static Dictionary<long, KeyValuePair<Collider, Collider>> overlaps = new Dictionary<long, KeyValuePair<Collider, Collider>>();
         static Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
-        // One frame: time, physics, Start, Update, coroutines, then the pending Destroys and scene
+        // One frame: time, Start, physics, Update, coroutines, then the pending Destroys and scene
         // load; one-frame input is cleared last.
         public static void Step() {
             frameCount++;
             deltaTime = FrameTime;
             time += deltaTime;
-            Simulate(deltaTime);
             foreach (var b in Scripts())
                 if (!b.destroyed && b.awoken && !b.started && b.isActiveAndEnabled) {
                     b.started = true;
                     if (Send(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
                 }
+            Simulate(deltaTime);
             foreach (var b in Scripts()) if (!b.destroyed && b.started && b.isActiveAndEnabled) Send(b, "Update");
             RunCoroutines();
             EndOfFrame();
