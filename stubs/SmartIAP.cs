@@ -38,8 +38,8 @@ public class SmartIAP
 
 	static SmartIAP mInstance;
 	static Answer nextAnswer = Answer.Unpaid;
-	// The store account's purchases; kept across restarts of the game, as a store keeps them.
-	static readonly HashSet<string> owned = new HashSet<string>();
+	// The store account's purchases, reported again by a restore.
+	static HashSet<string> owned = new HashSet<string>();
 
 	public static SmartIAP Instance()
 	{

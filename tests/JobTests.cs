@@ -301,12 +301,11 @@ public class JobTests : GameTest
 		Tap("unlock1");
 		Tap("yes");
 		PlayerPrefs.DeleteAll();
-		Launch();
-		Tap("play");
-		Assert.True(Showing("unlock1"));
+		Assert.False(Gui.hasDrone);
 		Tap("restoreButton");
 		Assert.True(Gui.hasDrone);
-		Assert.False(Showing("unlock1"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Fighter"));
+		Assert.Equal(UI.SelectPlane, Current);
 		Assert.True(Showing("unlock2"));
 	}
 

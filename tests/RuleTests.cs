@@ -161,7 +161,7 @@ public class RuleTests : GameTest
 		LaunchAndPlay();
 		NextEnemy();
 		WaitFor(() => Game.health < 100, 5, "an enemy bullet");
-		Assert.Equal(Current == UI.GameOver ? 0 : 80, Game.health);
+		Assert.Equal(80, Game.health);
 	}
 
 	[Fact]
