@@ -1103,11 +1103,7 @@ public class GUIManager : MonoBehaviour
 			}
 			else if(removeAdsMainMenu.HitTest(clickPos))
 			{
-				isOverMenu = 3;
-				prevUI = MainGUI.MainMenu;
-				chosenjet = JetFighter.noads;
-				currentUI = MainGUI.PurchaseMenu;
-				managerAudio.PlayEffect(SoundEffect.Button);
+				RemoveAds(3, MainGUI.MainMenu);
 			}
 			break;
 		case MainGUI.SelectPlane:
@@ -1234,11 +1230,7 @@ public class GUIManager : MonoBehaviour
 			}
 			else if(removeAdsPause.HitTest(clickPos))
 			{
-				isOverMenu = 2;
-				prevUI = MainGUI.Pause;
-				chosenjet = JetFighter.noads;
-				currentUI = MainGUI.PurchaseMenu;
-				managerAudio.PlayEffect(SoundEffect.Button);
+				RemoveAds(2, MainGUI.Pause);
 			}
 			break;
 		case MainGUI.GameOver:
@@ -1268,11 +1260,7 @@ public class GUIManager : MonoBehaviour
 			}
 			else if(removeAdsGameOver.HitTest(clickPos))
 			{
-				isOverMenu = 1;
-				prevUI = MainGUI.GameOver;
-				chosenjet = JetFighter.noads;
-				currentUI = MainGUI.PurchaseMenu;
-				managerAudio.PlayEffect(SoundEffect.Button);
+				RemoveAds(1, MainGUI.GameOver);
 			}
 			break;
 		case MainGUI.CongratsMenu:
@@ -1398,11 +1386,7 @@ public class GUIManager : MonoBehaviour
 			}
 			else if(removeAdsMainMenu.HitTest(clickPos))
 			{
-				isOverMenu = 3;
-				prevUI = MainGUI.MainMenu;
-				chosenjet = JetFighter.noads;
-				currentUI = MainGUI.PurchaseMenu;
-				managerAudio.PlayEffect(SoundEffect.Button);
+				RemoveAds(3, MainGUI.MainMenu);
 			}
 			break;
 		case MainGUI.SelectPlane:
@@ -1525,11 +1509,7 @@ public class GUIManager : MonoBehaviour
 			}
 			else if(removeAdsPause.HitTest(clickPos))
 			{
-				isOverMenu = 2;
-				prevUI = MainGUI.Pause;
-				chosenjet = JetFighter.noads;
-				currentUI = MainGUI.PurchaseMenu;
-				managerAudio.PlayEffect(SoundEffect.Button);
+				RemoveAds(2, MainGUI.Pause);
 			}
 			break;
 		case MainGUI.GameOver:
@@ -1557,11 +1537,7 @@ public class GUIManager : MonoBehaviour
 			}
 			else if(removeAdsGameOver.HitTest(clickPos))
 			{
-				isOverMenu = 1;
-				prevUI = MainGUI.GameOver;
-				chosenjet = JetFighter.noads;
-				currentUI = MainGUI.PurchaseMenu;
-				managerAudio.PlayEffect(SoundEffect.Button);
+				RemoveAds(1, MainGUI.GameOver);
 			}
 			break;
 		case MainGUI.CongratsMenu:
@@ -1672,6 +1648,18 @@ public class GUIManager : MonoBehaviour
 		{
 				ActivateChildren(i.gameObject,a);
 		}
+	}
+
+	/// <summary>
+	/// Opens the remove-ads purchase. isOverMenu and prevUI tell its cancel where to return.
+	/// </summary>
+	void RemoveAds(int overMenu, MainGUI from)
+	{
+		isOverMenu = overMenu;
+		prevUI = from;
+		chosenjet = JetFighter.noads;
+		currentUI = MainGUI.PurchaseMenu;
+		managerAudio.PlayEffect(SoundEffect.Button);
 	}
 
 	/// <summary>
