@@ -57,8 +57,7 @@ public static class GameScenes
 		BuildEnemies(holder);
 		BuildAudio();
 
-		GameObject gameObject = new GameObject("GUIManager");
-		GUIManager gui = gameObject.AddComponent<GUIManager>();
+		GUIManager gui = new GameObject("GUIManager").AddComponent<GUIManager>();
 		gui.mouseEnabled = mouse;
 		gui.mainCamera = camera;
 		gui.guiLayer = (1 << UILayer) | 1;
