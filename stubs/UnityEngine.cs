@@ -140,31 +140,22 @@ namespace UnityEngine {
             catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
         }
 
-        // Fields that are neither const nor readonly go back to default, then the static initializer runs
-        // again; readonly fields keep their values (a stand-in may keep what survives a restart there).
+        // Fields that are neither const nor readonly go back to default, then the static initializer runs again.
         static void ResetStatics(Type t) {
             if (t == typeof(Engine) || t.IsInterface || t.IsEnum || t.ContainsGenericParameters || (t.FullName ?? "<").Contains('<')) return;
             try {
                 RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-                var fields = t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral).ToArray();
-                foreach (var f in fields) if (!f.IsInitOnly) f.SetValue(null, null);
+                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
                 var init = t.TypeInitializer;
                 if (init == null) return;
                 // ConstructorInfo.Invoke on a type initializer that already ran does nothing on .NET 10,
-                // so the initializer is called from a small dynamic method, which then puts the readonly values back.
-                var kept = fields.Where(f => f.IsInitOnly).ToArray();
-                var dm = new DynamicMethod("rerun_cctor", null, new[] { typeof(object[]) }, t.Module, true);
+                // so the initializer is called from a small dynamic method.
+                var dm = new DynamicMethod("rerun_cctor", null, Type.EmptyTypes, t.Module, true);
                 var il = dm.GetILGenerator();
                 il.Emit(OpCodes.Call, init);
-                for (int i = 0; i < kept.Length; i++) {
-                    il.Emit(OpCodes.Ldarg_0);
-                    il.Emit(OpCodes.Ldc_I4, i);
-                    il.Emit(OpCodes.Ldelem_Ref);
-                    il.Emit(OpCodes.Unbox_Any, kept[i].FieldType);
-                    il.Emit(OpCodes.Stsfld, kept[i]);
-                }
                 il.Emit(OpCodes.Ret);
-                ((Action<object[]>)dm.CreateDelegate(typeof(Action<object[]>)))(kept.Select(f => f.GetValue(null)).ToArray());
+                ((Action)dm.CreateDelegate(typeof(Action)))();
             } catch (Exception e) { Report(e); }
         }
 
