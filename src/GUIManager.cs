@@ -513,6 +513,7 @@ public class GUIManager : MonoBehaviour
 					if(changingPlane)
 					{
 						PlayerPrefs.SetInt("plane",4);
+						ActivateChildren(purchaseMenu,false);
 						currentUI = MainGUI.GameMenu;
 					}
 					else
@@ -521,8 +522,6 @@ public class GUIManager : MonoBehaviour
 						page = 1;
 						currentUI = MainGUI.SelectPlane;
 					}
-					cancelledPurchase = true;
-					currentUI = MainGUI.SelectPlane;
 				}
 				else if(_currentGUI == MainGUI.PlaneAlert)
 				{
@@ -562,6 +561,7 @@ public class GUIManager : MonoBehaviour
 					if(changingPlane)
 					{
 						PlayerPrefs.SetInt("plane",5);
+						ActivateChildren(purchaseMenu,false);
 						currentUI = MainGUI.GameMenu;
 					}
 					else
@@ -570,8 +570,6 @@ public class GUIManager : MonoBehaviour
 						page = 2;
 						currentUI = MainGUI.SelectPlane;
 					}
-					cancelledPurchase = true;
-					currentUI = MainGUI.SelectPlane;
 				}
 				else if(_currentGUI == MainGUI.PlaneAlert)
 				{

@@ -219,6 +219,22 @@ public class JobTests : GameTest
 		Tap("play");
 		Assert.False(Showing("unlock1"));
 		Assert.True(Showing("unlock2"));
+
+		// Bought mid-game: the stealth's jet (slot 5) takes over and play resumes.
+		Tap("SPlay");
+		Wait(2.5f);
+		Tap("changePlaneInGame");
+		GameHost.Swipe(-300);
+		GameHost.Swipe(-300);
+		Tap("SPlay");
+		SmartIAP.AnswerNextPurchase(SmartIAP.Answer.Paid);
+		Tap("yes");
+		Assert.Equal(UI.GameMenu, Current);
+		Assert.False(Showing("yes"));
+		Assert.Equal(JetFighter.Bomber, Jet.fighter);
+		Wait(2.5f);
+		Tap("pause");
+		Assert.Equal(UI.Pause, Current);
 	}
 
 	[Fact]
