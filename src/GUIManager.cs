@@ -1118,6 +1118,7 @@ public class GUIManager : MonoBehaviour
 							chosenjet = JetFighter.Drone;
 						else if(jetSelected == 2)
 							chosenjet = JetFighter.Stealth;
+						isOverMenu = 0;
 						currentUI = MainGUI.PurchaseMenu;
 					}
 					managerAudio.PlayEffect(SoundEffect.Button);
@@ -1398,6 +1399,7 @@ public class GUIManager : MonoBehaviour
 							chosenjet = JetFighter.Drone;
 						else if(jetSelected == 2)
 							chosenjet = JetFighter.Stealth;
+						isOverMenu = 0;
 						currentUI = MainGUI.PurchaseMenu;
 					}
 					managerAudio.PlayEffect(SoundEffect.Button);
@@ -1662,11 +1664,13 @@ public class GUIManager : MonoBehaviour
 
 	/// <summary>
 	/// This depends on prevUI having been set by the caller. If it equals the current screen, the
-	/// setter does nothing and only the purchase menu is hidden.
+	/// setter does nothing and only the purchase menu is hidden. Either way the cancelled-purchase
+	/// flag has served its return and is cleared.
 	/// </summary>
 	public void LoadPrevUI()
 	{
 		currentUI = prevUI;
+		cancelledPurchase = false;
 		ActivateChildren(purchaseMenu,false);
 	}
 #endregion

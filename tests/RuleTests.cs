@@ -186,6 +186,42 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
+	public void EachPurchaseScreenReturnServesOnlyTheScreenItWasOpenedFrom()
+	{
+		Launch();
+		Tap("removeAdsMainMenu");
+		Tap("no");
+		Tap("play");
+		GameHost.Swipe(-300);
+		Tap("SPlay");
+		Tap("no");
+		Assert.Equal(UI.SelectPlane, Current);
+		Assert.False(Showing("play"));
+
+		GameHost.Swipe(300);
+		Tap("SPlay");
+		Wait(2.5f);
+		Tap("pause");
+		Tap("removeAdsPause");
+		Tap("no");
+		Tap("Resume");
+		Crash();
+		Assert.True(Showing("play_again"));
+		Assert.Single(PlayGamesPlatform.Instance.scores["YOUR_LEADERBOARD_ID"]);
+
+		Tap("getMoreLives");
+		SmartIAP.AnswerNextPurchase(SmartIAP.Answer.Paid);
+		Tap("yes");
+		Wait(2.5f);
+		Tap("changePlaneInGame");
+		GameHost.Swipe(-300);
+		Tap("SPlay");
+		Tap("no");
+		Assert.Equal(UI.SelectPlane, Current);
+		Assert.True(Showing("SPlay"));
+	}
+
+	[Fact]
 	public void OfflineTheAdFailsToLoadAndTheLocalUserIsSignedIn()
 	{
 		Launch(offline: true);
