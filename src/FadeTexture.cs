@@ -33,6 +33,7 @@ public class FadeTexture : MonoBehaviour {
 
 		banner.enabled = false;
 		enabled = false;
+		AudioManager.instance.PlayBackgroundMusic(Sound.JetFLying);
 		if (changingPlane) {
 			changingPlane = false;
 			GameManager.instance.PauseGame(false);

@@ -76,6 +76,7 @@ public class JobTests : GameTest
 		Assert.Null(Jet);
 		Wait(2.5f);
 		Assert.False(Showing("getReady"));
+		Assert.Equal("JetFLying", Audio.musicSource.clip.name);
 		Assert.Equal(100, Game.health);
 		Enemy enemy = NextEnemy();
 		Assert.True(enemy.transform.position.z > 300);
@@ -170,6 +171,7 @@ public class JobTests : GameTest
 		Assert.True(Enemies.gamePaused);
 		Wait(2.5f);
 		Assert.False(Enemies.gamePaused);
+		Assert.Equal("JetFLying", Audio.musicSource.clip.name);
 		Assert.True(Showing("fire"));
 
 		Tap("pause");
