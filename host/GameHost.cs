@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using ChartboostSDK;
 using UnityEngine;
 
 public static class GameHost
@@ -168,11 +169,17 @@ public static class GameHost
 		GUIManager gui = GUIManager.instance;
 		GameManager game = GameManager.instance;
 		StringBuilder text = new StringBuilder();
-		text.AppendFormat("[{0}] score {1} health {2} level {3} missiles {4}\nshowing:", gui.currentUI, game.score, game.health, game.level, gui.missileCount);
+		text.AppendFormat("[{0}] score {1} health {2} level {3} missiles {4}", gui.currentUI, game.score, game.health, game.level, gui.missileCount);
+		if (CBExternal.openAd != null)
+			text.Append(" ad: ").Append(CBExternal.openAd);
+		text.Append("\nshowing:");
 		foreach (GUIElement element in ShowingElements())
 		{
 			GUIText label = element as GUIText;
+			GUITexture image = element as GUITexture;
 			text.Append(' ').Append(label != null ? element.name + "=\"" + label.text + "\"" : element.name);
+			if (image != null && image.texture.name != "" && image.texture.name != element.name)
+				text.Append('(').Append(image.texture.name).Append(')');
 		}
 		return text.ToString();
 	}
