@@ -253,11 +253,14 @@ public class GUIManager : MonoBehaviour
 				}
 				else
 				{
-					// Entering the main menu from settings or selection shows an ad without
-					// checking the "ads" pref. Returning from a game (goingFromGame) skips this
+					// Entering the main menu from settings or selection shows an ad unless
+					// ads were removed. Returning from a game (goingFromGame) skips this
 					// branch.
-					CBExternal.showInterstitial(CBLocation.Default);
-					CBExternal.cacheInterstitial(CBLocation.Default);
+					if(PlayerPrefs.GetInt("ads") == 0)
+					{
+						CBExternal.showInterstitial(CBLocation.Default);
+						CBExternal.cacheInterstitial(CBLocation.Default);
+					}
 					ActivateChildren(settingsMenu,false);
 					ActivateChildren(selectMenu,false);
 				}
@@ -285,8 +288,11 @@ public class GUIManager : MonoBehaviour
 				}
 				else if(changingPlane)
 				{
-					CBExternal.showInterstitial(CBLocation.Default);
-					CBExternal.cacheInterstitial(CBLocation.Default);
+					if(PlayerPrefs.GetInt("ads") == 0)
+					{
+						CBExternal.showInterstitial(CBLocation.Default);
+						CBExternal.cacheInterstitial(CBLocation.Default);
+					}
 					ActivateChildren(pauseMenu,false);
 					SBack.enabled = false;
 					mainCamera.cullingMask = guiLayer;
@@ -305,8 +311,11 @@ public class GUIManager : MonoBehaviour
 				managerAudio.PlayBackgroundMusic(Sound.Settings);
 				break;
 			case MainGUI.Settings:
-				CBExternal.showInterstitial(CBLocation.Default);
-				CBExternal.cacheInterstitial(CBLocation.Default);
+				if(PlayerPrefs.GetInt("ads") == 0)
+				{
+					CBExternal.showInterstitial(CBLocation.Default);
+					CBExternal.cacheInterstitial(CBLocation.Default);
+				}
 				canShowMovie = true;
 				charAnim.enabled = false;
 				ActivateChildren(mainMenu,false);

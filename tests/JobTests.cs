@@ -308,6 +308,16 @@ public class JobTests : GameTest
 		MyAdMob.showInt = true;
 		Wait(0.1f);
 		Assert.Equal(0, Object.FindObjectOfType<MyAdMob>().interstitial.timesShown);
+		Tap("changePlane");
+		Assert.Equal(UI.SelectPlane, Current);
+		Tap("SPlay");
+		Wait(2.5f);
+		Tap("pause");
+		Tap("Quit");
+		Tap("settings");
+		Tap("setBack");
+		Assert.Equal(UI.MainMenu, Current);
+		Assert.Equal(shown, CBExternal.interstitialsShown);
 	}
 
 	[Fact]
