@@ -429,7 +429,7 @@ public class EnemyManager : MonoBehaviour
     void OnGameStarted ()
     {
         gamePaused = false;
-        StartCoroutine(SpawnEnemy());
+        StartCoroutine("SpawnEnemy");
     }
 
     void OnGameStopped ()
@@ -497,7 +497,7 @@ public class EnemyManager : MonoBehaviour
                     nextInterval = Random.Range(3,5);
                 break;
                 case 2:
-                    nextInterval = Random.Range(2,3);
+                    nextInterval = Random.Range(2,4);
                 break;
                 case 3:
                     nextInterval = Random.Range(1,3);
@@ -505,7 +505,7 @@ public class EnemyManager : MonoBehaviour
             }
             yield return new WaitForSeconds(nextInterval);
 
-            StartCoroutine(SpawnEnemy());
+            StartCoroutine("SpawnEnemy");
         } else {
             yield break;
         }

@@ -120,14 +120,19 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
-	public void EnemiesComeEveryFourToFiveSecondsAtLevelZeroAndOneToTwoAtLevelThree()
+	public void EnemiesComeEveryFourToFiveSecondsAtLevelZeroAcrossAPauseAndOneToTwoAtLevelThree()
 	{
 		Launch();
 		Tap("play");
 		Tap("SPlay");
 		foreach (Enemy enemy in Object.FindObjectsOfType<Enemy>())
 			enemy.fireInterval = 1000;
-		float first = SpawnTimes(2.2f).Single();
+		SpawnTimes(2.2f).Single();
+		Tap("pause");
+		Wait(1.5f);
+		Tap("Resume");
+		// Resuming sends the next enemy at once.
+		float first = Time.time;
 		GameHost.Stick(75, 0, 0.3f);
 		Assert.InRange(SpawnTimes(5.5f).Single() - first, 3.99f, 5.02f);
 
