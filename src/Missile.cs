@@ -23,6 +23,9 @@ public class Missile : MonoBehaviour {
 	GameObject smokeTrail;
 	
 	void Start () {
+		// Launch may have run Start already; running it again would cache the detached missile.
+		if (thisRigidbody)
+			return;
 		thisTransform = transform;
 		thisRigidbody = rigidbody;
 		// Zero angular velocity keeps it from spinning off its launch axis.

@@ -35,6 +35,9 @@ public class Missile2 : MonoBehaviour {
 	GUIManager uiManager;
 	
 	void Start () {
+		// Hit may have run Start already; running it again would cache the detached missile.
+		if (thisGameObject)
+			return;
 		thisTransform = transform;
 		managerGame = GameManager.instance;
 		managerAudio = AudioManager.instance;
@@ -145,6 +148,7 @@ public class Missile2 : MonoBehaviour {
 				
 				// Aims one unit above the target origin.
 				tPos.y ++;
+				dir = tPos - thisPos;
 				
 				float dist = Vector3.Distance(tPos, thisPos);
 

@@ -110,6 +110,14 @@ public class JobTests : GameTest
 		Assert.Equal("19", Gui.missileCountText.text);
 		WaitFor(() => Game.score == 1, 5, "the missile's hit");
 		Assert.Empty(FlyingEnemies());
+
+		// A missile launched before the engine has run its Start still goes back to its cache.
+		Transform target = NextEnemy().transform;
+		Transform fresh = Object.Instantiate(Enemies.prefabMissile) as Transform;
+		fresh.parent = Enemies.cacheMissile;
+		fresh.GetComponent<Missile2>().Hit(target, Jet.transform);
+		WaitFor(() => Game.score == 2, 5, "the fresh missile's hit");
+		Assert.Equal(Enemies.cacheMissile, fresh.parent);
 	}
 
 	[Fact]
@@ -427,6 +435,7 @@ public class JobTests : GameTest
 	public void TheForceMissileScoresOnAnEnemyHitAndResetsAtRange()
 	{
 		LaunchAndPlay();
+		Enemy enemy = NextEnemy();
 		GameObject cache = new GameObject("MissileCache");
 		GameObject body = new GameObject("ForceMissile");
 		body.transform.parent = cache.transform;
@@ -437,9 +446,8 @@ public class JobTests : GameTest
 		body.AddComponent<SphereCollider>();
 		new GameObject("SmokeTrail").transform.parent = body.transform;
 		Missile missile = body.AddComponent<Missile>();
-		Engine.Step();
 
-		Enemy enemy = NextEnemy();
+		// Launched before the engine has run its Start.
 		missile.Launch(Jet.transform);
 		WaitFor(() => !body.activeSelf, 3, "the hit");
 		Assert.False(enemy.enabled);
