@@ -101,14 +101,14 @@ public class Joystick : MonoBehaviour {
 		
 		// find all the joystick objects amung active game objects in the scene to calculate their boundies
 		// so they can avoid going into other GUIs and their space
-		if(!enumeratedJoysticks) {
+		if(!enumeratedJoysticks || !joysticks.Contains(this)) {
 			try
 			{
-				// The static flag means only the first Awake fills the list. The list holds the
-				// first joystick found.
-				Joystick target = FindObjectOfType(typeof(Joystick)) as Joystick;
-				joysticks = new List<Joystick>(1);
-				joysticks.Add(target);
+				// The first Awake fills the list with every joystick in the scene; a joystick not
+				// yet listed, as after a scene load, fills it anew.
+				Joystick[] targets = FindObjectsOfType<Joystick>();
+				joysticks = new List<Joystick>(targets.Length);
+				joysticks.AddRange(targets);
 				enumeratedJoysticks = true;
 			}
 			catch (Exception ex )

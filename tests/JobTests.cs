@@ -423,6 +423,22 @@ public class JobTests : GameTest
 		Hold(centre + new Vector2(45, -100), TouchPhase.Ended);
 		Assert.False(stick.isFingerDown);
 		Assert.Equal(Vector2.zero, stick.position);
+
+		// Of two joysticks under one finger, only one holds it.
+		Engine.Reset(typeof(Joystick).Assembly);
+		Engine.RegisterScene("Pads", () => { Pad("left"); Pad("right"); });
+		Engine.LoadScene("Pads");
+		Hold(new Vector2(50, 50), TouchPhase.Began);
+		Hold(new Vector2(50, 50), TouchPhase.Moved);
+		Assert.Single(Object.FindObjectsOfType<Joystick>(), pad => pad.isFingerDown);
+	}
+
+	static void Pad(string name)
+	{
+		GUITexture pad = new GameObject(name).AddComponent<GUITexture>();
+		pad.texture = new Texture2D(1, 1);
+		pad.pixelInset = new Rect(0, 0, 100, 100);
+		pad.gameObject.AddComponent<Joystick>();
 	}
 
 	static void Hold(Vector2 at, TouchPhase phase)
