@@ -1188,7 +1188,7 @@ public class GUIManager : MonoBehaviour
 			else if(canLauchMissile && missile.HitTest(clickPos))
 			{
 				float time = Time.time;
-				int diff = (int)(time - lastMissileFireTime);
+				float diff = time - lastMissileFireTime;
 				if(diff > 0.7f)
 				{
 					managerEnemy.LaunchMissile();					
@@ -1469,7 +1469,7 @@ public class GUIManager : MonoBehaviour
 			else if(canLauchMissile && missile.HitTest(clickPos))
 			{
 				float time = Time.time;
-				int diff = (int)(time - lastMissileFireTime);
+				float diff = time - lastMissileFireTime;
 				if(diff > 0.7f)
 				{
 					managerEnemy.LaunchMissile();					

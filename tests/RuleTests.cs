@@ -49,7 +49,7 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
-	public void MissilesWaitASecondBetweenLaunchesAndStopAtZero()
+	public void MissilesWaitBetweenLaunchesAndStopAtZero()
 	{
 		PlayerPrefs.SetInt("Fighter", 1);
 		LaunchAndPlay(1);
