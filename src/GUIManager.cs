@@ -595,7 +595,8 @@ public class GUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// page starts at the saved plane here, and Start later sets it to 0. Text sizes scale with
+	/// page starts at the saved plane here; Start sets it to 0, then CheckPlanes back to the saved
+	/// plane if that plane is owned. Text sizes scale with
 	/// screen size so the layout matches across resolutions, for example a width of 1000 gives size
 	/// 40.
 	/// </summary>
@@ -739,7 +740,8 @@ public class GUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The scroll box jumps to the saved plane only if it is owned; otherwise it stays where it is.
+	/// The scroll box, and the page with it, jumps to the saved plane only if it is owned; otherwise
+	/// both stay where they are.
 	/// Slots map to x positions 0, -0.45 and -0.9, the same stops Update snaps to.
 	/// </summary>
 	void CheckPlanes()
@@ -749,6 +751,7 @@ public class GUIManager : MonoBehaviour
 			case 1:
 				if(hasDrone)
 				{
+					page = jetSelected;
 					scrollBox.position = new Vector3(-0.45f,0,0);
 					descriptionText.text = "Gargoyle with unlimited fire balls and limited Red fire balls";
 				}
@@ -756,6 +759,7 @@ public class GUIManager : MonoBehaviour
 			case 2: 
 				if(hasStealth)
 				{
+					page = jetSelected;
 					scrollBox.position = new Vector3(-0.9f,0,0);
 					descriptionText.text = "Gargoyle with unlimited fire balls and Red fire balls";
 				}

@@ -76,9 +76,10 @@ public class RuleTests : GameTest
 		Assert.Equal(10000, Gui.missileCount);
 		Assert.False(Showing("missileCountText"));
 
+		// A relaunch starts the selection at the saved stealth.
 		Launch();
 		Tap("play");
-		GameHost.Swipe(-300);
+		GameHost.Swipe(300);
 		Tap("SPlay");
 		Assert.Equal(UI.PurchaseMenu, Current);
 		Assert.Equal("Gargoyle with limited Red Fire Balls", Gui.planeText.text);
