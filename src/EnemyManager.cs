@@ -75,8 +75,8 @@ public class EnemyManager : MonoBehaviour
 
         listParts = new GameObject[particleCache.childCount];
 
-        foreach (Transform children in particleCache) {
-            listParts[i++] = children.gameObject;
+        foreach (Transform child in particleCache) {
+            listParts[i++] = child.gameObject;
         }
 		
 		Debug.Log("Cache Created...");
@@ -281,7 +281,6 @@ public class EnemyManager : MonoBehaviour
         Transform closestEnemy = null;
         int closestDistanceSqr = 150000;
         Vector3 currentPos = player.position;
-        Vector3 directionToTarget = Vector3.zero;
 
 
 
@@ -292,8 +291,7 @@ public class EnemyManager : MonoBehaviour
 
             Transform enemy = e.transform;
 
-            directionToTarget = enemy.position;
-            Vector3 offset = directionToTarget - currentPos;
+            Vector3 offset = enemy.position - currentPos;
             int sqrDistance = (int)offset.sqrMagnitude;
 
             if (sqrDistance < closestDistanceSqr) {
@@ -309,8 +307,7 @@ public class EnemyManager : MonoBehaviour
 
             Transform enemy = e.transform;
 
-            directionToTarget = enemy.position;
-            Vector3 offset = directionToTarget - currentPos;
+            Vector3 offset = enemy.position - currentPos;
             int sqrDistance = (int)offset.sqrMagnitude;
 
             if (sqrDistance < closestDistanceSqr) {
@@ -358,18 +355,18 @@ public class EnemyManager : MonoBehaviour
         AudioManager.instance.PlayEffect(SoundEffect.Explosion);
         Transform t = p.transform;
 
-        Vector3 eTrans = blastingPlane.transform.position;
+        Vector3 pos = blastingPlane.transform.position;
         switch (blastingPlane.fighter) {
             case JetFighter.F16A:
-                eTrans.y += 1;
-                eTrans.z -= 6f;
+                pos.y += 1;
+                pos.z -= 6f;
             break;
             case JetFighter.M346:
-                eTrans.y += 1;
-                eTrans.z -= 8f;
+                pos.y += 1;
+                pos.z -= 8f;
             break;
         }
-        t.position = eTrans;
+        t.position = pos;
         p.gameObject.SetActive(true);
         p.Play();
         StartCoroutine(RestoreBlastEffect(p, blastingPlane));

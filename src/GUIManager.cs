@@ -112,7 +112,7 @@ public class GUIManager : MonoBehaviour
 #region BoolVariables
 	
 	private bool resuming = false, goingFromGame = false, replaying = false, changingPlane = false, continuing = false;
-	private bool restoredLiife = false, alertShown = false;
+	private bool restoredLife = false, alertShown = false;
 	private int isOverMenu;
 	[HideInInspector]
 	public bool cancelledPurchase = false;
@@ -127,7 +127,7 @@ public class GUIManager : MonoBehaviour
 			Rect scrollRect;
 			bool canScroll = false;
 			
-			bool canLauchMissile = false;
+			bool canLaunchMissile = false;
 			int _missileCount;
 			bool _hasStealth = false, _hasDrone = false;
 			public GUIText missileCountText;
@@ -179,7 +179,7 @@ public class GUIManager : MonoBehaviour
 				return;
 			_currentGUI = enumValue;
 			// Each case assumes the one-shot flags (changingPlane, replaying, resuming,
-			// continuing, restoredLiife, alertShown, cancelledPurchase) were set by the caller
+			// continuing, restoredLife, alertShown, cancelledPurchase) were set by the caller
 			// just before this assignment. The branch clears its own flag, so a flag serves only
 			// one transition.
 			switch(_currentGUI)
@@ -221,9 +221,9 @@ public class GUIManager : MonoBehaviour
 					managerAudio.PlayBackgroundMusic(Sound.JetFLying);
 					ActivateChildren(congratsMenu,false);
 				}
-				else if(restoredLiife)
+				else if(restoredLife)
 				{
-					restoredLiife = false;
+					restoredLife = false;
 					ActivateChildren(restorationMenu,false);
 					managerGame.ReSpawnPlayer();
 				}
@@ -407,10 +407,10 @@ public class GUIManager : MonoBehaviour
 					ActivateChildren(purchaseMenu,false);
 				}
 				ActivateChildren(restorationMenu,true);
-				// j is reset before the coroutine starts, so each restore shows timerImages[0..2]
+				// timerIndex is reset before the coroutine starts, so each restore shows timerImages[0..2]
 				// from the beginning. Together with 0.7 s per image, that is about 2.1 s before
 				// the respawn.
-				j = 0;
+				timerIndex = 0;
 				counter.texture = timerImages[0];
 				StartCoroutine(RestoreLife());
 				break;
@@ -481,12 +481,12 @@ public class GUIManager : MonoBehaviour
 			Color color = missile.color;
 				if(_missileCount > 19 )
 				{
-					canLauchMissile = true;
+					canLaunchMissile = true;
 				}
 				else if(_missileCount == 0)
 				{            
 					missile.color = new Color(color.r, color.g, color.b, 0.2f);
-					canLauchMissile = false;
+					canLaunchMissile = false;
 					missileCountText.enabled = false;
 				}
 				else
@@ -633,9 +633,9 @@ public class GUIManager : MonoBehaviour
 	{
 		if(canEdit)
 		{
-			if(i < text.Length)
+			if(textIndex < text.Length)
 			{
-				descriptionText.text += text[i++];
+				descriptionText.text += text[textIndex++];
 				yield return new WaitForSeconds(0.02f);
 				StartCoroutine(EditText(text));
 			}
@@ -651,19 +651,19 @@ public class GUIManager : MonoBehaviour
 		
 	}
 	
-	int i = 0;
-	int j =0;
+	int textIndex = 0;
+	int timerIndex =0;
 	/// <summary>
 	/// This restarts itself once per step instead of looping. After three images it sets
-	/// restoredLiife and switches to GameMenu, and that switch respawns the player and hides this
+	/// restoredLife and switches to GameMenu, and that switch respawns the player and hides this
 	/// menu.
 	/// </summary>
 	IEnumerator RestoreLife()
 	{
-		if(j >=3)
+		if(timerIndex >=3)
 		{
-			j = 0;
-			restoredLiife = true;
+			timerIndex = 0;
+			restoredLife = true;
 			currentUI = MainGUI.GameMenu;
 			// This coroutine instance exits anyway after yield; the self-restarts above are
 			// separate instances.
@@ -671,9 +671,9 @@ public class GUIManager : MonoBehaviour
 			yield return null;
 		}
 		
-		else if(j < 3)
+		else if(timerIndex < 3)
 		{
-			counter.texture = timerImages[j++];
+			counter.texture = timerImages[timerIndex++];
 			yield return new WaitForSeconds(0.7f);
 			StartCoroutine(RestoreLife());
 		}
@@ -819,17 +819,17 @@ public class GUIManager : MonoBehaviour
 	public void CheckMissilePower(JetFighter fighter)
 	{
 		lastMissileFireTime = 0;
-		canLauchMissile = false;
+		canLaunchMissile = false;
 		switch(fighter)
 		{
 			case JetFighter.M346:
-				canLauchMissile = false;
+				canLaunchMissile = false;
 				break;
 				
 			case JetFighter.Drone:
 				if(hasDrone)
 				{
-					canLauchMissile = true;
+					canLaunchMissile = true;
 					missile.enabled = true;
 					// The backing field is written directly, so the missileCount setter's alpha
 					// and text logic is bypassed and the color is restored to full alpha here.
@@ -844,7 +844,7 @@ public class GUIManager : MonoBehaviour
 				if(hasStealth)
 				{
 					missile.enabled = true;
-					canLauchMissile = true;
+					canLaunchMissile = true;
 					_missileCount = 10000;
 					Color c = missile.color;
 					c.a = 1.0f;
@@ -854,7 +854,7 @@ public class GUIManager : MonoBehaviour
 				break;
 		}
 		
-		if(canLauchMissile)
+		if(canLaunchMissile)
 		{
 			missileCountText.text = string.Empty+_missileCount;
 		}
@@ -1058,9 +1058,9 @@ public class GUIManager : MonoBehaviour
 				managerAudio.PlayEffect(SoundEffect.Swipe);
 				canEdit = false;
 				StopAllCoroutines();
-				// The shared index i must be reset before EditText starts, because the coroutine
+				// The shared textIndex must be reset before EditText starts, because the coroutine
 				// reads and advances this field.
-				i = 0;
+				textIndex = 0;
 				canEdit = true;
 				descriptionText.text = string.Empty;
 				StartCoroutine(EditText(line.ToCharArray()));
@@ -1189,7 +1189,7 @@ public class GUIManager : MonoBehaviour
 				currentUI = MainGUI.Pause;
 				managerAudio.PlayEffect(SoundEffect.Button);
 			}
-			else if(canLauchMissile && missile.HitTest(clickPos))
+			else if(canLaunchMissile && missile.HitTest(clickPos))
 			{
 				float time = Time.time;
 				float diff = time - lastMissileFireTime;
@@ -1470,7 +1470,7 @@ public class GUIManager : MonoBehaviour
 				currentUI = MainGUI.Pause;
 				managerAudio.PlayEffect(SoundEffect.Button);
 			}
-			else if(canLauchMissile && missile.HitTest(clickPos))
+			else if(canLaunchMissile && missile.HitTest(clickPos))
 			{
 				float time = Time.time;
 				float diff = time - lastMissileFireTime;

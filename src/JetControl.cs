@@ -15,7 +15,7 @@ public class JetControl : MonoBehaviour {
 	GameObject collidedObject;
 
 	Vector3 oldPos;
-	Quaternion oldRod;
+	Quaternion oldRot;
 
 	[HideInInspector]
 	public bool crashed;
@@ -39,7 +39,7 @@ public class JetControl : MonoBehaviour {
 		// The start pose is kept so that game start and the resume after a crash put the jet back
 		// here.
 		oldPos = pos;
-		oldRod = thisTransform.rotation;
+		oldRot = thisTransform.rotation;
 		Debug.Log (thisTransform.rotation);
 		// Used at line 170 as a symmetric limit. For example, start x 0 gives x in -11..11.
 		xLimit = pos.x + 11f;
@@ -82,7 +82,7 @@ public class JetControl : MonoBehaviour {
 	void OnGameStarted ()
 	{
 		thisTransform.position = oldPos;
-		thisTransform.rotation = oldRod;
+		thisTransform.rotation = oldRot;
 		gameObject.SetActive(true);
 		this.enabled = true;
 		joystick.enabled = true;
@@ -101,7 +101,7 @@ public class JetControl : MonoBehaviour {
 		else if (crashed) {
 			crashed = false;
 			thisTransform.position = oldPos;
-			thisTransform.rotation = oldRod;
+			thisTransform.rotation = oldRot;
 			StartCoroutine(reCollide());
 		}
 
