@@ -174,10 +174,9 @@ public class GUIManager : MonoBehaviour
 		// twice. Code that must re-run a screen's setup has to switch to another screen first.
 		set
 		{
-			MainGUI enumValue = value;
-			if(enumValue == _currentGUI)
+			if(value == _currentGUI)
 				return;
-			_currentGUI = enumValue;
+			_currentGUI = value;
 			// Each case assumes the one-shot flags (changingPlane, replaying, resuming,
 			// continuing, restoredLife, alertShown, cancelledPurchase) were set by the caller
 			// just before this assignment. The branch clears its own flag, so a flag serves only
@@ -502,7 +501,7 @@ public class GUIManager : MonoBehaviour
 	public bool hasDrone{
 		get
 		{
-			_hasDrone = PlayerPrefs.GetInt("Fighter",0) == 1 ? true: false;
+			_hasDrone = PlayerPrefs.GetInt("Fighter",0) == 1;
 			return _hasDrone;
 		}
 		// Assigning true saves the unlock, updates the selection screen and, when called during a
@@ -554,7 +553,7 @@ public class GUIManager : MonoBehaviour
 	public bool hasStealth
 	{
 		get{
-			_hasStealth = PlayerPrefs.GetInt("Bomber",0) == 1 ? true: false;
+			_hasStealth = PlayerPrefs.GetInt("Bomber",0) == 1;
 			return _hasStealth;
 		}
 		set
@@ -694,7 +693,6 @@ public class GUIManager : MonoBehaviour
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 		{
 			GooglePlayGames.PlayGamesPlatform.DebugLogEnabled = true;
-			GooglePlayGames.PlayGamesPlatform.Activate();
 			Social.Active = GooglePlayGames.PlayGamesPlatform.Activate();
 			if(!Social.localUser.authenticated)
 			{
@@ -875,9 +873,6 @@ public class GUIManager : MonoBehaviour
 	void Update()
 		
 	{
-		bool willCheckUI = false;
-		willCheckUI = true;
-
 		// On Android, Back goes to Chartboost first so an open ad can close itself. The app quits
 		// only if the SDK did not handle the key.
 		if(Application.platform == RuntimePlatform.Android)
@@ -973,10 +968,7 @@ public class GUIManager : MonoBehaviour
 					{
 						canScroll = false;
 					}
-					if(willCheckUI)
-					{
-						CheckUI(touch);
-					}
+					CheckUI(touch);
 					break;
 				default:
 					break;
@@ -1070,10 +1062,10 @@ public class GUIManager : MonoBehaviour
 		
 		// This keeps jetSelected and the saved "plane" pref in step with page even on frames where
 		// no scrolling happened.
-		if(jetSelected != (int)page)
+		if(jetSelected != page)
 		{
-			jetSelected = (int)page;
-			PlayerPrefs.SetInt("plane",(int)jetSelected);
+			jetSelected = page;
+			PlayerPrefs.SetInt("plane",jetSelected);
 		}
 	}
 

@@ -41,7 +41,7 @@ public class JetControl : MonoBehaviour {
 		oldPos = pos;
 		oldRot = thisTransform.rotation;
 		Debug.Log (thisTransform.rotation);
-		// Used at line 170 as a symmetric limit. For example, start x 0 gives x in -11..11.
+		// Used in Update as a symmetric limit. For example, start x 0 gives x in -11..11.
 		xLimit = pos.x + 11f;
 		joystick = FindObjectOfType<Joystick>();
 		layerEnemy = LayerMask.NameToLayer("Enemy");
@@ -53,7 +53,6 @@ public class JetControl : MonoBehaviour {
 		managerGame.OnGamePaused += OnGamePause;
 		managerGame.OnGameStopped += OnGameStopped;
 
-		speed = 1;
 		speed = 1;
 		candetectCollision = true;
 	}
@@ -180,11 +179,9 @@ public class JetControl : MonoBehaviour {
 			angle.z = Mathf.Clamp (angle.z, 145, 215);
 			break;
 		}
-		// xLimit - 2 * xLimit is -xLimit, so x stays within ±xLimit.
-		pos.x = Mathf.Clamp (pos.x, xLimit - 2 * xLimit, xLimit);
+		pos.x = Mathf.Clamp (pos.x, -xLimit, xLimit);
 		thisTransform.position = pos;
 		thisTransform.eulerAngles = angle;
-		thisTransform.position = pos;
 	}
 
 	void OnTriggerEnter(Collider other){

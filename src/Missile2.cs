@@ -97,7 +97,7 @@ public class Missile2 : MonoBehaviour {
 			thisTransform.localPosition = new Vector3 (0f, 0.9f, 0f);
 
 			tPos = targetToHit.position;
-			// Enemy missiles stop once past z -19 (line 736).
+			// Enemy missiles stop once past z -19 (see Update).
 			tPos.z = -20;
 
 		} else {
