@@ -25,7 +25,7 @@ public class Enemy : MonoBehaviour {
 
 	const int burnCount = 5;
 
-	const int blastCount = 10;
+	public const int blastCount = 10;
 
 	const float spawnDistance = 350;
 

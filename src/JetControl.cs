@@ -195,7 +195,7 @@ public class JetControl : MonoBehaviour {
 			Enemy enemy = other.transform.parent.GetComponent<Enemy>();
 			if(enemy){
 				candetectCollision = false;
-				enemy.hitCount = 10;
+				enemy.hitCount = Enemy.blastCount;
 				managerGame.health = 0;
 			}
 		} else if(collidedLayer == layerGround) {

@@ -120,7 +120,7 @@ public class Missile : MonoBehaviour {
 		if(transParent){
 			Enemy enemy = transParent.GetComponent<Enemy>();
 			if(enemy){
-				enemy.hitCount = 10;
+				enemy.hitCount = Enemy.blastCount;
 				// One point for each enemy hit.
 				managerGame.score ++;
 				disable();

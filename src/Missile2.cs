@@ -157,7 +157,7 @@ public class Missile2 : MonoBehaviour {
 				{
 					Enemy enemy = target.GetComponent<Enemy>();
 					canUpdate = false;
-					enemy.hitCount = 10;
+					enemy.hitCount = Enemy.blastCount;
 					targetHit = true;
 					OnGameStopped();
 					return;
@@ -166,7 +166,7 @@ public class Missile2 : MonoBehaviour {
 				{
 					Enemy enemy = target.GetComponent<Enemy>();
 					canUpdate = false;
-					enemy.hitCount = 10;
+					enemy.hitCount = Enemy.blastCount;
 					targetHit = true;
 					OnGameStopped();
 					return;
@@ -206,7 +206,7 @@ public class Missile2 : MonoBehaviour {
 			Enemy enemy = other.transform.parent.GetComponent<Enemy>();
 			if(enemy && enemy.enabled && !targetHit){
 				canUpdate = false;
-				enemy.hitCount = 10;
+				enemy.hitCount = Enemy.blastCount;
 				targetHit = true;
 				OnGameStopped();
 				
