@@ -1646,12 +1646,12 @@ public class GUIManager : MonoBehaviour
     /// Every descendant is toggled as well as the root, so child objects left inactive on their own
     /// still follow the menu.
     /// </summary>
-    private void ActivateChildren(GameObject g,bool a)
+    private void ActivateChildren(GameObject g,bool active)
 	{
-		g.SetActive(a);
-			foreach(Transform i in g.transform)
+		g.SetActive(active);
+			foreach(Transform child in g.transform)
 		{
-				ActivateChildren(i.gameObject,a);
+				ActivateChildren(child.gameObject,active);
 		}
 	}
 

@@ -187,12 +187,12 @@ public class Missile2 : MonoBehaviour {
 	/// <summary>
 	/// Sets the whole hierarchy, including g itself.
 	/// </summary>
-	void ActivateChildren(GameObject g, bool a)
+	void ActivateChildren(GameObject g, bool active)
 	{
-		g.SetActive(a);
+		g.SetActive(active);
 		foreach(Transform child in g.transform)
 		{
-			ActivateChildren(child.gameObject, a);
+			ActivateChildren(child.gameObject, active);
 		}
 	}
 
